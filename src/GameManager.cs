@@ -354,10 +354,6 @@ public class GameManager : MonoBehaviour
 
                     }
                     else {
-                        // After the last mission levelnumber is held at 5 so a later load still
-                        // finds a valid briefing index.
-                        GlobalScripts.GlobalInfo.levelnumber = 5;
-
                         complete.SetActive(true);
                         AndroidUnity.Instance.ShowAd();
                     }
@@ -369,7 +365,13 @@ public class GameManager : MonoBehaviour
 
                         PlayerPrefs.SetInt("WarShipMissile", (GlobalScripts.GlobalInfo.levelnumber - 1));
                     }
-                    isnextlevel = true;
+                    // After the last mission levelnumber is held at 5, once the progress is saved, so
+                    // a later load still finds a valid briefing index; Replay then reloads mission 5.
+                    isnextlevel = GlobalScripts.GlobalInfo.levelnumber <= 5;
+                    if (!isnextlevel)
+                    {
+                        GlobalScripts.GlobalInfo.levelnumber = 5;
+                    }
                     admobflag = false;
                 }
                 return;
@@ -395,7 +397,7 @@ public class GameManager : MonoBehaviour
             }
             else {
                 bigMyship.transform.GetComponent<RadarSystem>().enabled = false;
-                smallMyship.transform.GetComponent<DestroyShip>().enabled = true;
+                bigMyship.transform.GetComponent<DestroyShip>().enabled = true;
             }
 
             // Time.timeScale falls by deltaTime each frame as a slow-motion fade; once under 0.1
@@ -406,12 +408,11 @@ public class GameManager : MonoBehaviour
                 if (admobflag)
                 {
                     admobflag = false;
+                    AndroidUnity.Instance.ShowAd();
                 }
                 Time.timeScale = 0;
 
                 missionFail.SetActive(true);
-
-                AndroidUnity.Instance.ShowAd();
 
                 if (GlobalInfo.isSound)
                 {
@@ -658,7 +659,7 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Completing a mission already moved levelnumber ahead; stepping back reloads the same
-    /// mission. After the last mission it was held at 5, so this steps back to 4.
+    /// mission. After the last mission it is held at 5 and not stepped back, so this reloads mission 5.
     /// </summary>
     public void Replay()
     {
