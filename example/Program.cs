@@ -152,7 +152,13 @@ public static class Battle
         {
             return false;
         }
+        GameManager pressed = gm;
         handler.Invoke(gm, BindingFlags.DoNotWrapExceptions, null, null, null);
+        if (gm != pressed)
+        {
+            // The press loaded BattleField anew: its first frame starts it, as the engine's next frame would.
+            Engine.Frame(FrameLength);
+        }
         return true;
     }
 
