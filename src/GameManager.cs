@@ -445,6 +445,7 @@ public class GameManager : MonoBehaviour
                 if (admobflag)
                 {
                     admobflag = false;
+                    AndroidUnity.Instance.ShowAd();
                 }
                 Time.timeScale = 0;
                 missionFail.SetActive(true);

@@ -330,6 +330,8 @@ public class JobTests : IDisposable
         Assert.True(gm.missionFail.activeSelf);
         Assert.Equal(0f, Time.timeScale);
         Assert.False(gm.smallMyship.GetComponent<DestroyShip>().enabled);
+        Do("wait 1");
+        Assert.Equal(1, Ads);
     }
 
     // Job 13.
