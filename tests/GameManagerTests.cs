@@ -10,17 +10,17 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs of ../shared/JOBS.md, played through the start's BattleField scene and frame loop with
+/// GameManager's battle, played through the start's BattleField scene and frame loop with
 /// commands as a player types them; each test sets back GlobalInfo, PlayerPrefs and Time.
 /// </summary>
-public class JobTests : IDisposable
+public class GameManagerTests : IDisposable
 {
     static readonly FieldInfo[] globals = typeof(GlobalInfo).GetFields();
     static readonly TextWriter console = Console.Out;
     readonly object[] saved = globals.Select(f => f.GetValue(null)).ToArray();
     readonly StringWriter output = new StringWriter();
 
-    public JobTests()
+    public GameManagerTests()
     {
         Console.SetOut(output);
     }
@@ -66,7 +66,7 @@ public class JobTests : IDisposable
         Do("wait 3.2");
     }
 
-    // Job 1: each mission's branch of Start.
+    // Each mission's branch of Start.
     [Theory]
     [InlineData(1, "01:30")]
     [InlineData(2, "01:30")]
@@ -97,7 +97,6 @@ public class JobTests : IDisposable
         Assert.Equal(gm.bigShipCamerapos.z, Camera.main.transform.localPosition.z, 4);
     }
 
-    // Job 2.
     [Fact]
     public void The_briefing_voice_starts_after_0_3_s_and_the_briefing_ends_after_15_s()
     {
@@ -127,7 +126,6 @@ public class JobTests : IDisposable
         Assert.False(gm.briefingLabel[2].GetComponent<AudioSource>().enabled);
     }
 
-    // Job 3.
     [Fact]
     public void The_clock_counts_down_as_mm_ss_only_after_the_briefing()
     {
@@ -139,7 +137,6 @@ public class JobTests : IDisposable
         Assert.Equal("00:09", gm.timelabel.text);
     }
 
-    // Job 4.
     [Fact]
     public void Fire_costs_one_or_two_missiles_once_the_button_has_recharged()
     {
@@ -156,7 +153,6 @@ public class JobTests : IDisposable
         Assert.Equal("7", gm.bullettxt.text);
     }
 
-    // Job 5.
     [Fact]
     public void Out_of_missiles_the_video_adds_ten()
     {
@@ -190,7 +186,6 @@ public class JobTests : IDisposable
         Assert.Equal(1, gm.fullbullet);
     }
 
-    // Job 6.
     [Fact]
     public void A_target_sunk_shows_the_popup_and_one_ad_per_kill()
     {
@@ -203,7 +198,6 @@ public class JobTests : IDisposable
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // Job 7.
     [Fact]
     public void The_health_bar_follows_the_ship_and_warns_once_under_half()
     {
@@ -219,7 +213,6 @@ public class JobTests : IDisposable
         Assert.Equal(1, Ads);
     }
 
-    // Job 8.
     [Fact]
     public void The_arrows_turn_the_mount_while_held_and_CameraTrans_switches_views()
     {
@@ -236,7 +229,6 @@ public class JobTests : IDisposable
         Assert.Null(Camera.main.transform.parent);
     }
 
-    // Job 9.
     [Fact]
     public void The_slider_zooms_from_60_to_10_degrees()
     {
@@ -246,7 +238,6 @@ public class JobTests : IDisposable
         Assert.Equal(60f, Camera.main.fieldOfView);
     }
 
-    // Job 10.
     [Fact]
     public void The_pointer_is_on_the_UI_only_over_a_UI_collider()
     {
@@ -256,7 +247,6 @@ public class JobTests : IDisposable
         Assert.False(GameManager.isslider);
     }
 
-    // Job 11.
     [Fact]
     public void Mission_complete_3_s_after_the_last_target_saves_it_and_NextLevel_loads_the_next()
     {
@@ -302,7 +292,6 @@ public class JobTests : IDisposable
         Assert.True(gm.Mission[4].activeSelf);
     }
 
-    // Job 12.
     [Fact]
     public void Health_0_slows_to_a_stop_then_the_fail_screen_sinks_the_ship_with_one_ad()
     {
@@ -334,7 +323,6 @@ public class JobTests : IDisposable
         Assert.Equal(1, Ads);
     }
 
-    // Job 13.
     [Fact]
     public void Pause_freezes_the_game_and_Resume_undoes_it()
     {
@@ -351,7 +339,6 @@ public class JobTests : IDisposable
         Assert.NotNull(GameObject.Find("Controller"));
     }
 
-    // Job 14.
     [Fact]
     public void The_restart_dialog_reloads_the_mission_or_closes()
     {
@@ -366,7 +353,6 @@ public class JobTests : IDisposable
         Assert.Equal(2, GlobalInfo.levelnumber);
     }
 
-    // Job 15.
     [Fact]
     public void The_back_to_main_dialog_loads_MainMenu_or_closes()
     {
@@ -379,7 +365,6 @@ public class JobTests : IDisposable
         Assert.Equal("MainMenu", Engine.loadedLevel);
     }
 
-    // Job 16.
     [Fact]
     public void Hide_and_open_toggle_the_corner_buttons()
     {
