@@ -27,8 +27,8 @@ public class GameManager : MonoBehaviour
     private float completeTime = 3f;
 
     //shell status
-    private bool isshell = false;
-    private bool isshell1 = false;
+    private bool isShellReady = false;
+    private bool isMultiShellReady = false;
 
     public GameObject slight;
     public UISlider slider;
@@ -165,8 +165,8 @@ public class GameManager : MonoBehaviour
             shippos = myshippos[2];
             childcount = MissionNumber[2];
 
-            bigMyship.transform.position = shippos.transform.position;
-            bigMyship.transform.rotation = shippos.transform.rotation;
+            bigMyship.transform.position = shippos.position;
+            bigMyship.transform.rotation = shippos.rotation;
             UnityEngine.Camera.main.transform.rotation = bigMyship.transform.rotation;
 
             CameraTransParent = GameObject.Find(bigMyship.name + "/CameraParent").transform;
@@ -195,8 +195,8 @@ public class GameManager : MonoBehaviour
             shippos = myshippos[3];
             childcount = MissionNumber[3];
 
-            bigMyship.transform.position = shippos.transform.position;
-            bigMyship.transform.rotation = shippos.transform.rotation;
+            bigMyship.transform.position = shippos.position;
+            bigMyship.transform.rotation = shippos.rotation;
 
             UnityEngine.Camera.main.transform.rotation = bigMyship.transform.rotation;
 
@@ -221,8 +221,8 @@ public class GameManager : MonoBehaviour
             shippos = myshippos[4];
             childcount = MissionNumber[4];
 
-            bigMyship.transform.position = shippos.transform.position;
-            bigMyship.transform.rotation = shippos.transform.rotation;
+            bigMyship.transform.position = shippos.position;
+            bigMyship.transform.rotation = shippos.rotation;
 
             UnityEngine.Camera.main.transform.rotation = bigMyship.transform.rotation;
 
@@ -257,14 +257,14 @@ public class GameManager : MonoBehaviour
         //ship turn by input
         if (GlobalInfo.isLeftArrow)
         {
-            CameraTransParent.transform.Rotate(0, 10 * Time.deltaTime, 0);
+            CameraTransParent.Rotate(0, 10 * Time.deltaTime, 0);
         }
         if (GlobalInfo.isRightArrow)
         {
-            CameraTransParent.transform.Rotate(0, -10 * Time.deltaTime, 0);
+            CameraTransParent.Rotate(0, -10 * Time.deltaTime, 0);
         }
 
-        if (!isshell)
+        if (!isShellReady)
         {
             // Cooldown drains by a fixed amount per frame, not per second, so reload time depends
             // on frame rate: 1 / 0.014 is about 72 frames for the single shot and 1 / 0.006 about
@@ -274,20 +274,19 @@ public class GameManager : MonoBehaviour
             if (firebutton.fillAmount <= 0)
             {
                 firebutton.fillAmount = 0;
-                // isshell true means the single shot is ready; TankShoot clears it and refills the
-                // button.
-                isshell = true;
+                // TankShoot clears isShellReady and refills the button.
+                isShellReady = true;
             }
         }
 
-        if (!isshell1)
+        if (!isMultiShellReady)
         {
             multifirebutton.fillAmount -= 0.006f;
 
             if (multifirebutton.fillAmount <= 0)
             {
                 multifirebutton.fillAmount = 0;
-                isshell1 = true;
+                isMultiShellReady = true;
             }
         }
 
@@ -557,11 +556,11 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void TankShoot()
     {
-        if (isshell && fullbullet > 0)
+        if (isShellReady && fullbullet > 0)
         {
             GlobalScripts.GlobalInfo.istankshell = true;
             GlobalScripts.GlobalInfo.isStartlauch = true;
-            isshell = false;
+            isShellReady = false;
             firebutton.fillAmount = 1;
             fullbullet -= 1;
             bullettxt.text = "" + fullbullet;
@@ -579,11 +578,11 @@ public class GameManager : MonoBehaviour
     public void MultiTankShoot()
     {
         // The multi shot costs two missiles, so one left counts as empty.
-        if (isshell1 && fullbullet > 1)
+        if (isMultiShellReady && fullbullet > 1)
         {
             GlobalScripts.GlobalInfo.isMultishell = true;
             GlobalScripts.GlobalInfo.isStartlauch = true;
-            isshell1 = false;
+            isMultiShellReady = false;
             multifirebutton.fillAmount = 1;
             fullbullet -= 2;
             bullettxt.text = "" + fullbullet;
